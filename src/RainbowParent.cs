@@ -1,0 +1,83 @@
+using UnityEngine;
+
+/// <summary>
+/// Swings its children between startV and endV, 3 s each way, for as long as it exists.
+/// </summary>
+public class RainbowParent : MonoBehaviour
+{
+	private Transform _transform;
+
+	private float timer;
+
+	public float timerLegacy = 3f;
+
+	/// <summary>
+	/// Shared anchor created by the first RainbowParent; rings with addToOrigoOfRainbows become its
+	/// children.
+	/// </summary>
+	public static Transform origoOfRainbows;
+
+	public Vector3 startV;
+
+	public Vector3 endV;
+
+	private Transform cameraTransform;
+
+	public bool addToOrigoOfRainbows;
+
+	private void Awake()
+	{
+		if (origoOfRainbows == null)
+		{
+			origoOfRainbows = new GameObject("OrigoOfRainBows").transform;
+		}
+	}
+
+	private void Start()
+	{
+		_transform = ((Component)this).transform;
+		// Not removed when the object is destroyed at 30 s, so the event keeps references to
+		// destroyed rings.
+		NoderMain.OnlFlippRainbows90 += Rotate90X;
+		cameraTransform = ((Component)Camera.main).transform;
+		if (addToOrigoOfRainbows)
+		{
+			_transform.parent = origoOfRainbows;
+		}
+	}
+
+	private void Update()
+	{
+		float num;
+		if (timer <= timerLegacy)
+		{
+			num = timer / timerLegacy;
+			num = num * num * num * (num * (6f * num - 15f) + 10f);
+			_transform.localRotation = Quaternion.Slerp(Quaternion.Euler(startV), Quaternion.Euler(endV), num);
+			timer += Time.deltaTime;
+		}
+		else
+		{
+			// Swapping start and end makes the next pass swing back, giving an endless
+			// back-and-forth.
+			Vector3 val = startV;
+			startV = endV;
+			endV = val;
+			timer = 0f;
+			timerLegacy = 3f;
+		}
+	}
+
+	private void Rotate90X()
+	{
+		Rotator obj = ((Component)this).gameObject.AddComponent<Rotator>();
+		// Quaternion components here, not Euler angles, are fed to Quaternion.Euler as if they
+		// were degrees.
+		float x = _transform.localRotation.y;
+		Quaternion val = _transform.localRotation;
+		Quaternion targetRotation = Quaternion.Euler(90f, x, val.z);
+		obj.targetRotation = targetRotation;
+		obj.duration = 3f;
+		obj.resetToOldParentAfter = false;
+	}
+}

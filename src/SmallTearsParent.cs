@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// On the exit event it adds a MoveNodeOutOfScreen to itself; drops already detached from it stay
+/// behind.
+/// </summary>
+public class SmallTearsParent : MonoBehaviour
+{
+	private void Start()
+	{
+		NoderMain.OnMoveNodesToOutsideScreen += OnMoveOutsideScreen;
+	}
+
+	private void OnMoveOutsideScreen()
+	{
+		((Component)this).gameObject.AddComponent<MoveNodeOutOfScreen>();
+	}
+
+	private void Update()
+	{
+	}
+}
