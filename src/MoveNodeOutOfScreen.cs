@@ -27,8 +27,7 @@ public class MoveNodeOutOfScreen : MonoBehaviour
         _transform = transform;
         ps = gameObject.GetComponentInChildren<ParticleSystem>();
 
-        // Despite its name, this holds localScale, and the target height is built from it.
-        originalLocalPosition = _transform.localScale;
+        originalLocalPosition = _transform.localPosition;
 
         startVector = _transform.localPosition;
 
