@@ -466,6 +466,9 @@ public class NoderMain : MonoBehaviour
 
 
         Instantiate(Resources.Load("CrewBeforePyramid"));
+        Clint.instance.Play();
+        Kim.instance.Play();
+        Fara.instance.Play();
 
 
         yield return new WaitForSeconds(16 + 1f);
