@@ -5,22 +5,42 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Runs the show once for the whole test process, as Player builds it, at a fixed frame length, and
-/// records what the tests check. The scripts' statics keep their values for the whole process, as
-/// in one engine session, so the show cannot run twice.
+/// Runs the show once for the whole test process, as Player builds it, at a fixed frame length,
+/// pressing the keys at set moments, and records what the tests check. The scripts' statics keep
+/// their values for the whole process, as in one engine session, so the show cannot run twice.
 /// </summary>
 public class Show
 {
     // Exact in binary, so the timer's sums are exact.
-    public const float Frame = 1f / 64f;
+    public const int FramesPerSecond = 64;
+    const float Frame = 1f / FramesPerSecond;
+    // C at 20 s and again at 25 s, T at 30 s and 31 s, Space at 40 s and 42 s, Esc at the end.
+    const int C1 = 20 * FramesPerSecond, C2 = 25 * FramesPerSecond, T1 = 30 * FramesPerSecond, T2 = 31 * FramesPerSecond;
+    const int Pause = 40 * FramesPerSecond, Resume = 42 * FramesPerSecond, End = 215 * FramesPerSecond;
 
     public readonly StringWriter errors = new StringWriter();
     public readonly List<string> timerTexts = new List<string>();
+    public readonly List<string> events = new List<string>();
     public AudioClip musicClip;
     public bool musicPlaying;
     public Vector3[] cubePositions;
     public int markedCells;
-    public int frames;
+
+    public Vector3[] landscapeAtEndBlink, landscapeBeforeMoving, landscapeMoving;
+    public bool landscapeShownBeforeEnd, landscapeShownAfterEnd;
+    int endBlinkFrame = -1;
+
+    // Demo's colour and scale durations and the purple star's ColorRamper and ScaleRamper, after
+    // each press of C.
+    public float[] afterFirstC, afterSecondC;
+    public bool timerShownAfterFirstT, timerShownAfterSecondT;
+    public bool musicPlayingWhilePaused, musicPlayingAfterResume;
+    public float timeScaleWhilePaused, timeScaleAfterResume;
+    public string textAtPause, textBeforeResume, textAfterResume;
+
+    public readonly Dictionary<string, float> crewAlpha = new Dictionary<string, float> { ["Clint"] = 0f, ["Kim"] = 0f, ["Fara"] = 0f };
+    public bool lastStarPlaying, quit;
+    public float finalVolume, lastFckAlpha;
 
     public Show()
     {
@@ -28,27 +48,108 @@ public class Show
         Console.SetError(errors);
         try
         {
+            Listen();
             Scene.Build();
-            AudioSource music = Demo.instance.GetComponent<AudioSource>();
-            while (frames < 8 * 64)
-            {
-                Engine.RunFrame(Frame);
-                frames++;
-                TextMesh timer = Demo.instance.GetComponentInChildren<TextMesh>();
-                timerTexts.Add(timer == null ? "" : timer.text);
-                if (frames == 64)
-                {
-                    musicClip = music.clip;
-                    musicPlaying = music.isPlaying;
-                }
-                if (frames == 6 * 64)
-                    RecordEye();
-            }
+            Run();
         }
         finally
         {
             Console.SetError(console);
         }
+    }
+
+    // Records each NoderMain event in its order, and whether the scene had a listener for it.
+    void Listen()
+    {
+        foreach (var e in typeof(NoderMain).GetEvents())
+        {
+            var field = typeof(NoderMain).GetField(e.Name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            e.AddEventHandler(null, new NoderMain.QEvent(() =>
+            {
+                bool heard = ((Delegate)field.GetValue(null)).GetInvocationList().Length > 1;
+                events.Add(heard ? e.Name : e.Name + " with no listener");
+                if (e.Name == "OnEndBlink")
+                    endBlinkFrame = timerTexts.Count + 1;
+            }));
+        }
+    }
+
+    void Run()
+    {
+        AudioSource music = Demo.instance.GetComponent<AudioSource>();
+        GameObject landscape = GameObject.Find("Landscape");
+        MeshFilter land = landscape.GetComponentInChildren<MeshFilter>();
+        GameObject purple = GameObject.Find("PurpleRainbowStars");
+        for (int frame = 1; frame <= End + Resume - Pause; frame++)
+        {
+            if (frame == C1 || frame == C2)
+                Input.Press(KeyCode.C);
+            if (frame == T1 || frame == T2)
+                Input.Press(KeyCode.T);
+            if (frame == Pause || frame == Resume)
+                Input.Press(KeyCode.Space);
+            if (frame == End + Resume - Pause)
+                Input.Press(KeyCode.Escape);
+
+            Engine.RunFrame(Frame);
+
+            TextMesh timer = Demo.instance.GetComponentInChildren<TextMesh>();
+            timerTexts.Add(timer == null ? "" : timer.text);
+            if (frame == FramesPerSecond)
+            {
+                musicClip = music.clip;
+                musicPlaying = music.isPlaying;
+            }
+            if (frame == 6 * FramesPerSecond)
+                RecordEye();
+
+            if (frame == endBlinkFrame)
+                landscapeAtEndBlink = land.mesh.vertices;
+            if (frame == endBlinkFrame + 9 * FramesPerSecond)
+                landscapeBeforeMoving = land.mesh.vertices;
+            if (frame == endBlinkFrame + 11 * FramesPerSecond)
+                landscapeMoving = land.mesh.vertices;
+            // The two seconds of pause at 40 s come between.
+            if (frame == endBlinkFrame + 48 * FramesPerSecond)
+                landscapeShownBeforeEnd = landscape.activeSelf;
+            if (frame == endBlinkFrame + 50 * FramesPerSecond)
+                landscapeShownAfterEnd = landscape.activeSelf;
+
+            float[] durations = {
+                Demo.instance.colorDuration, Demo.instance.scaleDuration,
+                purple.GetComponent<ColorRamper>().duration, purple.GetComponent<ScaleRamper>().duration };
+            if (frame == C1)
+                afterFirstC = durations;
+            if (frame == C2)
+                afterSecondC = durations;
+            if (frame == T1)
+                timerShownAfterFirstT = timer.GetComponent<Renderer>().enabled;
+            if (frame == T2)
+                timerShownAfterSecondT = timer.GetComponent<Renderer>().enabled;
+            if (frame == Pause)
+            {
+                musicPlayingWhilePaused = music.isPlaying;
+                timeScaleWhilePaused = Time.timeScale;
+                textAtPause = timer.text;
+            }
+            if (frame == Resume - 1)
+                textBeforeResume = timer.text;
+            if (frame == Resume)
+            {
+                musicPlayingAfterResume = music.isPlaying;
+                timeScaleAfterResume = Time.timeScale;
+            }
+            if (frame == Resume + 1)
+                textAfterResume = timer.text;
+
+            RecordCrew(Clint.instance, "Clint");
+            RecordCrew(Kim.instance, "Kim");
+            RecordCrew(Fara.instance, "Fara");
+        }
+        lastStarPlaying = LastStarParticleExplosion.instance.GetComponent<ParticleSystem>().isPlaying;
+        finalVolume = music.volume;
+        lastFckAlpha = LastFCK.instance.GetComponent<SpriteRenderer>().color.a;
+        quit = Application.quitRequested;
     }
 
     // Before the first blink, while every cube still hangs under its walker.
@@ -63,6 +164,12 @@ public class Show
         cubePositions = positions.ToArray();
         foreach (bool[] column in NoderMain.instance.allTrans)
             markedCells += Array.FindAll(column, marked => marked).Length;
+    }
+
+    void RecordCrew(Component member, string name)
+    {
+        if (member != null)
+            crewAlpha[name] = Math.Max(crewAlpha[name], member.GetComponent<SpriteRenderer>().color.a);
     }
 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +29,54 @@ public class ShowTests
         Assert.StartsWith("00:00:0", show.timerTexts[first]);
         Assert.Equal("00:01:000", show.timerTexts[first + 63]);
         Assert.Equal("00:05:000", show.timerTexts[first + 319]);
+    }
+
+    [Fact]
+    public void TheShowRunsToItsEnd()
+    {
+        var expected = new List<string>();
+        for (int i = 0; i < 5; i++)
+            expected.AddRange(new[] { "OnBlink", "OnMovePupil" });
+        expected.AddRange(new[] {
+            "OnEndBlink", "OnEndNodes", "OnRemovePyramidPart", "OnMoveNodesToOutsideScreen", "OnStep1", "OnDropIsReleased",
+            "OnStep2", "OnStep3", "OnEndExpensiveShuffle", "OnStep4", "OnStep4Leader", "OnFocusHorizon", "OnOpenPill" });
+        for (int i = 0; i < 8; i++)
+            expected.Add("OnCreateRainbow");
+        expected.Add("OnStartFalling");
+        Assert.Equal(expected, show.events);
         Assert.Equal("", show.errors.ToString());
+
+        Assert.All(show.crewAlpha.Values, alpha => Assert.True(alpha > 0.9f));
+        Assert.True(show.lastStarPlaying);
+        Assert.Equal(0f, show.finalVolume);
+        Assert.True(show.lastFckAlpha > 0.9f);
+    }
+
+    [Fact]
+    public void TheLandscapeMovesFrom10SecondsAfterTheBlinksAndHides37SecondsLater()
+    {
+        Assert.Equal(show.landscapeAtEndBlink, show.landscapeBeforeMoving);
+        Assert.NotEqual(show.landscapeBeforeMoving, show.landscapeMoving);
+        Assert.True(show.landscapeShownBeforeEnd);
+        Assert.False(show.landscapeShownAfterEnd);
+    }
+
+    [Fact]
+    public void TheKeysWork()
+    {
+        Assert.Equal(new[] { 0.1337f, 0.1337f, 0.1337f, 0.1337f }, show.afterFirstC);
+        Assert.Equal(new[] { 1f, 1f, 1f, 1f }, show.afterSecondC);
+
+        Assert.True(show.timerShownAfterFirstT);
+        Assert.False(show.timerShownAfterSecondT);
+
+        Assert.False(show.musicPlayingWhilePaused);
+        Assert.Equal(0f, show.timeScaleWhilePaused);
+        Assert.Equal(show.textAtPause, show.textBeforeResume);
+        Assert.True(show.musicPlayingAfterResume);
+        Assert.Equal(1f, show.timeScaleAfterResume);
+        Assert.NotEqual(show.textBeforeResume, show.textAfterResume);
+
+        Assert.True(show.quit);
     }
 }
