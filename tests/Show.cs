@@ -25,6 +25,7 @@ public class Show
     public bool musicPlaying;
     public Vector3[] cubePositions;
     public int markedCells;
+    public Noder[] leavingWalkers;
 
     public Vector3[] landscapeAtEndBlink, landscapeBeforeMoving, landscapeMoving;
     public bool landscapeShownBeforeEnd, landscapeShownAfterEnd;
@@ -70,6 +71,8 @@ public class Show
                 events.Add(heard ? e.Name : e.Name + " with no listener");
                 if (e.Name == "OnEndBlink")
                     endBlinkFrame = timerTexts.Count + 1;
+                if (e.Name == "OnMoveNodesToOutsideScreen")
+                    leavingWalkers = UnityEngine.Object.FindObjectsOfType<Noder>();
             }));
         }
     }

@@ -53,6 +53,13 @@ public class ShowTests
     }
 
     [Fact]
+    public void TheEyesNodesRise100UnitsOutOfTheScreen()
+    {
+        Assert.NotEmpty(show.leavingWalkers);
+        Assert.All(show.leavingWalkers, walker => Assert.Equal(new Vector3(0f, 100f, 0f), walker.transform.localPosition));
+    }
+
+    [Fact]
     public void TheLandscapeMovesFrom10SecondsAfterTheBlinksAndHides37SecondsLater()
     {
         Assert.Equal(show.landscapeAtEndBlink, show.landscapeBeforeMoving);
