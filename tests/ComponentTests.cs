@@ -48,11 +48,13 @@ public class ComponentTests
         sleeve.transform.parent = drop.transform;
         ParticleSystem fizzle = new GameObject("Fizzle").AddComponent<ParticleSystem>();
         fizzle.transform.parent = drop.transform;
-        Tear tear = Place<Tear>(drop, t =>
+        ParticleSystem dripple = new GameObject("Dripple").AddComponent<ParticleSystem>();
+        dripple.transform.parent = drop.transform;
+        Place<Tear>(drop, t =>
         {
             t.cylinder = sleeve.transform;
             t.fizzle = fizzle;
-            t.dripple = fizzle;
+            t.dripple = dripple;
         });
 
         Run(1.5f);
@@ -60,7 +62,7 @@ public class ComponentTests
         Run(2f);
         Assert.Equal(Vector3.one, drop.transform.localScale);
         Assert.True(sleeve == null);
-        Assert.True(fizzle.isPlaying);
+        Assert.True(fizzle.isPlaying && dripple.isPlaying);
         Assert.NotNull(drop.GetComponent<TearPingPongLocalPosition>());
 
         Run(23f);
