@@ -70,8 +70,9 @@ namespace UnityEngine
             for (int i = 0; i < count; i++)
             {
                 MonoBehaviour b = behaviours[i];
-                if (b.started && message(b) != null && Live(b))
-                    Call(message(b));
+                Action send = message(b);
+                if (b.started && send != null && Live(b))
+                    Call(send);
             }
         }
 
