@@ -43,7 +43,13 @@ namespace UnityEngine
             foreach (GameObject go in Engine.objects)
             {
                 if (!go.destroyed && go.activeInHierarchy)
-                    found.AddRange(go.GetComponents<T>());
+                {
+                    foreach (Component c in go.components)
+                    {
+                        if (c is T match)
+                            found.Add(match);
+                    }
+                }
             }
             return found.ToArray();
         }
@@ -105,8 +111,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        internal List<T> GetComponents<T>() => components.FindAll(c => c is T).ConvertAll(c => (T)(object)c);
 
         // Like the engine, only objects whose own active flag is set are searched.
         public T GetComponentInChildren<T>()
