@@ -9,10 +9,6 @@ using Xunit;
 [Collection("Show")]
 public class ComponentTests
 {
-    public ComponentTests(Show show)
-    {
-    }
-
     internal static void Run(float seconds, float frame = 1f / 64f)
     {
         for (int i = 0; i < Math.Round(seconds / frame); i++)

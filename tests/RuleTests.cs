@@ -10,10 +10,6 @@ using static ComponentTests;
 [Collection("Show")]
 public class RuleTests
 {
-    public RuleTests(Show show)
-    {
-    }
-
     [Fact]
     public void TheEyesGridMarksTheBlackPixelsAndTheWalkersKeepOffThemWithinTheBounds()
     {
