@@ -159,6 +159,8 @@ public static class Scene
     {
         GameObject sprite = Make(name, parent);
         SpriteRenderer renderer = sprite.AddComponent<SpriteRenderer>();
+        // Transparent, as the scripts expect: their rampers start from this colour.
+        renderer.color = new Color(1f, 1f, 1f, 0f);
         sprite.AddComponent<ColorRamperForSprites>();
         return renderer;
     }

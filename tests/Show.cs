@@ -42,6 +42,10 @@ public class Show
     public readonly Dictionary<string, float> crewAlpha = new Dictionary<string, float> { ["Clint"] = 0f, ["Kim"] = 0f, ["Fara"] = 0f };
     public bool lastStarPlaying, quit;
     public float finalVolume, lastFckAlpha;
+    // The ending's sprites before they are played: LastFCK's until the last star plays, clint1's
+    // until PyramidCrewLogic plays.
+    public float lastFckAlphaBeforeLastStar, clint1AlphaBeforeCrewPlays;
+    bool lastStarStarted, crewPlayed;
 
     public Show()
     {
@@ -148,6 +152,7 @@ public class Show
             RecordCrew(Clint.instance, "Clint");
             RecordCrew(Kim.instance, "Kim");
             RecordCrew(Fara.instance, "Fara");
+            RecordEnding();
         }
         lastStarPlaying = LastStarParticleExplosion.instance.GetComponent<ParticleSystem>().isPlaying;
         finalVolume = music.volume;
@@ -167,6 +172,19 @@ public class Show
         cubePositions = positions.ToArray();
         foreach (bool[] column in NoderMain.instance.allTrans)
             markedCells += Array.FindAll(column, marked => marked).Length;
+    }
+
+    void RecordEnding()
+    {
+        if (LastFCK.instance == null)
+            return;
+        lastStarStarted |= LastStarParticleExplosion.instance.GetComponent<ParticleSystem>().isPlaying;
+        if (!lastStarStarted)
+            lastFckAlphaBeforeLastStar = Math.Max(lastFckAlphaBeforeLastStar, LastFCK.instance.GetComponent<SpriteRenderer>().color.a);
+        var play = typeof(PyramidCrewLogic).GetField("play", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        crewPlayed |= (bool)play.GetValue(PyramidCrewLogic.instance);
+        if (!crewPlayed)
+            clint1AlphaBeforeCrewPlays = Math.Max(clint1AlphaBeforeCrewPlays, PyramidCrewLogic.instance.clint1.color.a);
     }
 
     void RecordCrew(Component member, string name)

@@ -50,6 +50,8 @@ public class ShowTests
         Assert.True(show.lastStarPlaying);
         Assert.Equal(0f, show.finalVolume);
         Assert.True(show.lastFckAlpha > 0.9f);
+        Assert.Equal(0f, show.lastFckAlphaBeforeLastStar);
+        Assert.Equal(0f, show.clint1AlphaBeforeCrewPlays);
     }
 
     [Fact]
