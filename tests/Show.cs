@@ -46,6 +46,8 @@ public class Show
     // until PyramidCrewLogic plays.
     public float lastFckAlphaBeforeLastStar, clint1AlphaBeforeCrewPlays;
     bool lastStarStarted, crewPlayed;
+    static readonly System.Reflection.FieldInfo crewPlaying =
+        typeof(PyramidCrewLogic).GetField("play", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
     public Show()
     {
@@ -181,8 +183,7 @@ public class Show
         lastStarStarted |= LastStarParticleExplosion.instance.GetComponent<ParticleSystem>().isPlaying;
         if (!lastStarStarted)
             lastFckAlphaBeforeLastStar = Math.Max(lastFckAlphaBeforeLastStar, LastFCK.instance.GetComponent<SpriteRenderer>().color.a);
-        var play = typeof(PyramidCrewLogic).GetField("play", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        crewPlayed |= (bool)play.GetValue(PyramidCrewLogic.instance);
+        crewPlayed |= (bool)crewPlaying.GetValue(PyramidCrewLogic.instance);
         if (!crewPlayed)
             clint1AlphaBeforeCrewPlays = Math.Max(clint1AlphaBeforeCrewPlays, PyramidCrewLogic.instance.clint1.color.a);
     }
