@@ -105,23 +105,21 @@ public class NoderMain : MonoBehaviour
         int width = t2d.width;
         int height = t2d.height;
 
-        // The outer array has width entries, but the loop indexes trans[he][wi], so with this
-        // layout only square textures stay in range.
+        // The outer array has width entries, one column each.
         bool[][] trans = new bool[width][];
         for (int i = 0; i < trans.Length; i++)
         {
             trans[i] = new bool[height];
         }
 
-        // GetPixels is row-major (index = y * width + x), and the pixel is read as pix[wi * height
-        // + he].
+        // GetPixels is row-major (index = y * width + x).
         Color[] pix = t2d.GetPixels();
 
         for (int wi = 0; wi < width; wi++)
         {
             for (int he = 0; he < height; he++)
             {
-                trans[he][wi] = pix[wi * height + he] != Color.black ? false : true;
+                trans[wi][he] = pix[he * width + wi] != Color.black ? false : true;
             }
         }
 

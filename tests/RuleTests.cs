@@ -30,6 +30,16 @@ public class RuleTests
                 Assert.Equal(pixels[y * 16 + x] == Color.black, grid[x][y]);
         }
 
+        // A wide texture keeps its [column][row] layout.
+        var wide = new Texture2D(16, 8);
+        Color[] widePixels = wide.GetPixels();
+        widePixels[3 * 16 + 10] = Color.black;
+        wide.SetPixels(widePixels);
+        bool[][] wideGrid = main.CreateMatrix(wide);
+        Assert.Equal(16, wideGrid.Length);
+        Assert.Equal(8, wideGrid[10].Length);
+        Assert.True(wideGrid[10][3]);
+
         main.Playdemo();
         Run(3f);
         Noder[] walkers = UnityEngine.Object.FindObjectsOfType<Noder>();
