@@ -71,11 +71,10 @@ public class RainbowParent : MonoBehaviour
 	private void Rotate90X()
 	{
 		Rotator obj = ((Component)this).gameObject.AddComponent<Rotator>();
-		// Quaternion components here, not Euler angles, are fed to Quaternion.Euler as if they
-		// were degrees.
-		float x = _transform.localRotation.y;
+		// Keeps the current y and z angles and turns x to 90.
+		float x = _transform.localRotation.eulerAngles.y;
 		Quaternion val = _transform.localRotation;
-		Quaternion targetRotation = Quaternion.Euler(90f, x, val.z);
+		Quaternion targetRotation = Quaternion.Euler(90f, x, val.eulerAngles.z);
 		obj.targetRotation = targetRotation;
 		obj.duration = 3f;
 		obj.resetToOldParentAfter = false;

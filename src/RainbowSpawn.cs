@@ -91,15 +91,15 @@ public class RainbowSpawn : MonoBehaviour
 
             // Each star starts at the centre, heads to radius rX, then on to radius rMX (33, then
             // 55 here).
-            targetPosition = new Vector3(sinOp,cosOp,0) + transform.localPosition;
-            g.transform.localPosition = transform.localPosition;
+            targetPosition = new Vector3(sinOp,cosOp,0);
+            g.transform.localPosition = Vector3.zero;
             rainbowStar.targetLocalPosition = targetPosition;
             rainbowStar.timerLegacy = 1f;
 
             sinOp = Mathf.Sin(perc) * multiplier;
              cosOp = Mathf.Cos(perc) * multiplierY;
 
-            targetPosition = new Vector3(sinOp,cosOp,0) + transform.localPosition;
+            targetPosition = new Vector3(sinOp,cosOp,0);
             rainbowStar.nextTargetPosition = targetPosition;
         }
     }

@@ -71,14 +71,14 @@ public class RainbowVortex : MonoBehaviour
             float sinOp = Mathf.Sin(perc) * radiusX;
             float cosOp = Mathf.Cos(perc) * radiusY;
 
-            targetPosition = new Vector3(sinOp,cosOp,0) + transform.localPosition;
-            g.transform.localPosition = transform.localPosition;
+            targetPosition = new Vector3(sinOp,cosOp,0);
+            g.transform.localPosition = Vector3.zero;
             rainbowStar.targetLocalPosition = targetPosition;
 
             sinOp = Mathf.Sin(perc) * multiplier;
              cosOp = Mathf.Cos(perc) * multiplierY;
 
-            targetPosition = new Vector3(sinOp,cosOp,0) + transform.localPosition;
+            targetPosition = new Vector3(sinOp,cosOp,0);
             rainbowStar.nextTargetPosition = targetPosition;
             // GetComponentInChildren also checks the star itself. The prefab must carry a
             // ScaleRamper, or the next line throws.

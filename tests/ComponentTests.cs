@@ -126,14 +126,54 @@ public class ComponentTests
     public void RainbowVortexOpensOneRingOut200AndBackTo33()
     {
         var go = new GameObject("Vortex");
+        go.transform.localPosition = new Vector3(0f, 0f, 50f);
         Place<RainbowVortex>(go);
         Run(3.1f);
         RainbowParent ring = Array.Find(UnityEngine.Object.FindObjectsOfType<RainbowParent>(), p => p.transform.childCount == 36);
         Assert.NotNull(ring);
         Near(200f, ring.transform.GetChild(9).localPosition.x);
+        Near(0f, ring.transform.GetChild(9).localPosition.z);
         Near(180f, ring.transform.localRotation.eulerAngles.z);
         Run(3f);
         Near(33f, ring.transform.GetChild(9).localPosition.x, 0.5f);
         Assert.Equal(new Vector3(3f, 3f, 3f), ring.transform.GetChild(9).GetComponent<ScaleRamper>().scales[0]);
+    }
+
+    [Fact]
+    public void RainbowSpawnFiresRingsOf18StarsRoundItself()
+    {
+        var rig = new GameObject("Rig");
+        var spawner = new GameObject("RainbowSpawner");
+        spawner.transform.parent = rig.transform;
+        spawner.transform.localPosition = new Vector3(0f, 0f, 150f);
+        Place<RainbowSpawn>(spawner);
+        Run(1f);
+        RainbowParent ring = Array.Find(UnityEngine.Object.FindObjectsOfType<RainbowParent>(),
+            p => (p.transform.position - spawner.transform.position).sqrMagnitude < 0.01f);
+        Assert.Equal(18, ring.transform.childCount);
+        Run(1.1f);
+        Near(33f, ring.transform.GetChild(0).localPosition.y, 0.5f);
+        Near(0f, ring.transform.GetChild(0).localPosition.z);
+        UnityEngine.Object.Destroy(rig);
+    }
+
+    [Fact]
+    public void ARainbowRingFlipsTo90OnXAndKeepsItsSpin()
+    {
+        var go = new GameObject("Ring");
+        RainbowParent ring = Place<RainbowParent>(go, p => p.endV = new Vector3(0f, 0f, 180f));
+        Run(1.5f);
+        Vector3 spin = go.transform.localRotation.eulerAngles;
+        Assert.InRange(spin.z, 80f, 100f);
+
+        var flip = (Delegate)typeof(NoderMain).GetField("OnlFlippRainbows90", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Array.Find(flip.GetInvocationList(), d => ReferenceEquals(d.Target, ring)).DynamicInvoke();
+        Quaternion target = go.GetComponent<Rotator>().targetRotation, expected = Quaternion.Euler(90f, spin.y, spin.z);
+        Near(expected.x, target.x);
+        Near(expected.y, target.y);
+        Near(expected.z, target.z);
+        Near(expected.w, target.w);
+        Run(1f / 64f);
+        UnityEngine.Object.Destroy(go.transform.root.gameObject);
     }
 }
