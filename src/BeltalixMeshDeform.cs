@@ -125,7 +125,7 @@ public class BeltalixMeshDeform : MonoBehaviour
 
         RandomizeDeformers();
 
-        // Movement starts only when the blink sequence ends. This handler is never removed.
+        // Movement starts only when the blink sequence ends. OnDestroy removes this handler.
         NoderMain.OnEndBlink += StartMoving;
     }
 
@@ -404,5 +404,6 @@ public class BeltalixMeshDeform : MonoBehaviour
     {
         // Resets shared state so the next scene's first Awake rebuilds the edge lists.
         instances = null;
+        NoderMain.OnEndBlink -= StartMoving;
     }
 }

@@ -199,4 +199,14 @@ public class CameraController : MonoBehaviour
             rotationTimer += Time.deltaTime; //timer
         }
     }
+
+    private void OnDestroy()
+    {
+        NoderMain.OnEndBlink -= OnFocusCryEye;
+        NoderMain.OnDropIsReleased -= FocusOnTear;
+        NoderMain.OnFocusHorizon -= FocusHorizon;
+        NoderMain.OnCreateRainbow -= RainbowExpandView;
+        NoderMain.OnlFlippRainbows90 -= RotateTo90X;
+        NoderMain.OnStartFalling -= ActivateTunnel;
+    }
 }

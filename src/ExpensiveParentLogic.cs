@@ -21,7 +21,7 @@ public class ExpensiveParentLogic : MonoBehaviour
         // startLocalPosition is set here but never used.
         startLocalPosition = targetLocalPosition;
         startLocalPosition.y = 0;
-        // Nothing unsubscribes, so a destroyed instance stays on the static event.
+        // OnDestroy unsubscribes.
         NoderMain.OnEndExpensiveShuffle += OnEndExpensiveShuffle;
     }
     void Start()
@@ -64,5 +64,10 @@ public class ExpensiveParentLogic : MonoBehaviour
         transform.localPosition = Vector3.Lerp(originalLocalPosition, targetLocalPosition, t2);
         timer += Time.deltaTime;
 
+    }
+
+    private void OnDestroy()
+    {
+        NoderMain.OnEndExpensiveShuffle -= OnEndExpensiveShuffle;
     }
 }

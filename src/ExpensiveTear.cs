@@ -152,8 +152,7 @@ public class ExpensiveTear : MonoBehaviour
 		Vector3 val = (expensiveTear.startVector = new Vector3(0.09f, 0.09f, 0.09f));
 		transform.localScale = val;
 		_transform.localScale = startVector;
-		// Subscriptions are never removed, so a destroyed tear remains in these static event
-		// lists.
+		// OnDestroy removes these subscriptions and the leader's.
 		NoderMain.OnStep1 += OnStep1;
 		NoderMain.OnStep2 += OnStep2;
 		NoderMain.OnStep3 += OnStep3;
@@ -610,5 +609,18 @@ public class ExpensiveTear : MonoBehaviour
 			val4 = new Vector3(num7, num8, 0f) + base.transform.localPosition;
 			component.nextTargetPosition = val4;
 		}
+	}
+
+	private void OnDestroy()
+	{
+		NoderMain.OnStep1 -= OnStep1;
+		NoderMain.OnStep2 -= OnStep2;
+		NoderMain.OnStep3 -= OnStep3;
+		NoderMain.OnStep4 -= OnStep4;
+		NoderMain.OnEndExpensiveShuffle -= OnEndExpensiveShuffle;
+		NoderMain.OnCreateRainbow -= CreateRainbowFromEvent;
+		NoderMain.OnDropIsBobbing -= OnDropIsBobbing;
+		NoderMain.OnStartFalling -= AttachToCameraRoot;
+		NoderMain.OnStep4Leader -= OnStep4Leader;
 	}
 }

@@ -118,4 +118,9 @@ public class HalfTab : MonoBehaviour {
             }
         }
     }
+
+    private void OnDestroy() {
+        NoderMain.OnFocusHorizon -= OnFocusHorizon;
+        NoderMain.OnOpenPill -= OnOpenPill;
+    }
 }

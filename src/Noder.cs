@@ -209,5 +209,7 @@ public class Noder : MonoBehaviour
     private void OnDestroy()
     {
         NoderMain.OnRestart -= Kill;
+        NoderMain.OnEndNodes -= End;
+        NoderMain.OnMoveNodesToOutsideScreen -= MoveOutSideScreen;
     }
 }

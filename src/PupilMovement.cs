@@ -115,5 +115,6 @@ public class PupilMovement : MonoBehaviour
     private void OnDestroy()
     {
         NoderMain.OnMovePupil -= StartMovingPupil;
+        NoderMain.OnMoveNodesToOutsideScreen -= KillMe;
     }
 }

@@ -36,8 +36,7 @@ public class RainbowParent : MonoBehaviour
 	private void Start()
 	{
 		_transform = ((Component)this).transform;
-		// Not removed when the object is destroyed at 30 s, so the event keeps references to
-		// destroyed rings.
+		// Removed again in OnDestroy.
 		NoderMain.OnlFlippRainbows90 += Rotate90X;
 		cameraTransform = ((Component)Camera.main).transform;
 		if (addToOrigoOfRainbows)
@@ -78,5 +77,10 @@ public class RainbowParent : MonoBehaviour
 		obj.targetRotation = targetRotation;
 		obj.duration = 3f;
 		obj.resetToOldParentAfter = false;
+	}
+
+	private void OnDestroy()
+	{
+		NoderMain.OnlFlippRainbows90 -= Rotate90X;
 	}
 }

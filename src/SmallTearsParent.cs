@@ -19,4 +19,9 @@ public class SmallTearsParent : MonoBehaviour
 	private void Update()
 	{
 	}
+
+	private void OnDestroy()
+	{
+		NoderMain.OnMoveNodesToOutsideScreen -= OnMoveOutsideScreen;
+	}
 }

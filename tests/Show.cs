@@ -46,6 +46,9 @@ public class Show
     // until PyramidCrewLogic plays.
     public float lastFckAlphaBeforeLastStar, clint1AlphaBeforeCrewPlays;
     bool lastStarStarted, crewPlayed;
+    // The destroyed scripts that NoderMain's events still call after the show, with the landscape
+    // destroyed at its end.
+    public readonly List<string> deadListeners = new List<string>();
     static readonly System.Reflection.FieldInfo crewPlaying =
         typeof(PyramidCrewLogic).GetField("play", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
@@ -155,6 +158,17 @@ public class Show
             RecordCrew(Kim.instance, "Kim");
             RecordCrew(Fara.instance, "Fara");
             RecordEnding();
+        }
+        UnityEngine.Object.Destroy(landscape);
+        Engine.RunFrame(Frame);
+        foreach (var e in typeof(NoderMain).GetEvents())
+        {
+            var field = typeof(NoderMain).GetField(e.Name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            foreach (Delegate listener in ((Delegate)field.GetValue(null)).GetInvocationList())
+            {
+                if (listener.Target is UnityEngine.Object script && script == null)
+                    deadListeners.Add(e.Name + " " + script.GetType().Name);
+            }
         }
         lastStarPlaying = LastStarParticleExplosion.instance.GetComponent<ParticleSystem>().isPlaying;
         finalVolume = music.volume;
