@@ -140,6 +140,8 @@ public class Fara : MonoBehaviour
                             finalPositionOut,
                             lerpValue2);
                     finalScaleOutTimer += Time.deltaTime;
+                    // Keeps the squash, which stage one's scale above would otherwise undo.
+                    transform.localScale = finalScaleOut;
                 }
             }
             else

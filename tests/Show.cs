@@ -46,8 +46,9 @@ public class Show
     // until PyramidCrewLogic plays.
     public float lastFckAlphaBeforeLastStar, clint1AlphaBeforeCrewPlays;
     bool lastStarStarted, crewPlayed;
-    // The destroyed scripts that NoderMain's events still call after the show, with the landscape
-    // destroyed at its end.
+    // Fara's scale once she drops off screen, and the destroyed scripts that NoderMain's events
+    // still call after the show, with the landscape destroyed at its end.
+    public Vector3 faraScaleWhileDropping;
     public readonly List<string> deadListeners = new List<string>();
     static readonly System.Reflection.FieldInfo crewPlaying =
         typeof(PyramidCrewLogic).GetField("play", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
@@ -157,6 +158,8 @@ public class Show
             RecordCrew(Clint.instance, "Clint");
             RecordCrew(Kim.instance, "Kim");
             RecordCrew(Fara.instance, "Fara");
+            if (Fara.instance != null && Fara.instance.transform.localPosition.y < -100f && faraScaleWhileDropping == Vector3.zero)
+                faraScaleWhileDropping = Fara.instance.transform.localScale;
             RecordEnding();
         }
         UnityEngine.Object.Destroy(landscape);

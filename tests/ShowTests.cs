@@ -47,6 +47,7 @@ public class ShowTests
         Assert.Equal("", show.errors.ToString());
 
         Assert.All(show.crewAlpha.Values, alpha => Assert.True(alpha > 0.9f));
+        Assert.Equal(new Vector3(2f, 100f, 1f), show.faraScaleWhileDropping);
         Assert.Equal("", string.Join(", ", show.deadListeners));
         Assert.True(show.lastStarPlaying);
         Assert.Equal(0f, show.finalVolume);
