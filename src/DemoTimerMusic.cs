@@ -33,7 +33,7 @@ public class DemoTimerMusic : MonoBehaviour
         float leftOverTicks = time * 1000.0f;
         leftOverTicks %= 1000.0f;
 
-        return string.Format("{0:00}:{1:00}:{2:000}", mintues, leftOverSeconds, leftOverTicks);
+        return string.Format("{0:00}:{1:00}:{2:000}", mintues, leftOverSeconds, (int)leftOverTicks);
     }
 
     // Update is called once per frame

@@ -30,7 +30,7 @@ public class ExpensiveTear : MonoBehaviour
 
 	/// <summary>
 	/// Shared by all tears and filled once by the first Awake; finalColorIndex moves up by one per
-	/// non-leader tear in Step3, so more than eight non-leaders would index past the end.
+	/// non-leader tear in Step3 and wraps round the eight colours.
 	/// </summary>
 	public static Color[] finalColors;
 
@@ -287,7 +287,7 @@ public class ExpensiveTear : MonoBehaviour
 			targetRotationLegacy = new Vector3(myRotationId * 10, myRotationId * 10, myRotationId * 10);
 			((Component)this).transform.parent = rotatorObject;
 			// Requires leader to be assigned already, or the rotator parenting line above fails.
-			myFinalColor = finalColors[finalColorIndex];
+			myFinalColor = finalColors[finalColorIndex % finalColors.Length];
 			finalColorIndex++;
 		}
 		else

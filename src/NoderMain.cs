@@ -196,6 +196,8 @@ public class NoderMain : MonoBehaviour
             else
             {
                 script.transform.parent = parent.transform;
+                // The next child has moved down into this index.
+                i--;
             }
         }
 
