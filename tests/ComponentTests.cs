@@ -166,8 +166,7 @@ public class ComponentTests
         Vector3 spin = go.transform.localRotation.eulerAngles;
         Assert.InRange(spin.z, 80f, 100f);
 
-        var flip = (Delegate)typeof(NoderMain).GetField("OnlFlippRainbows90", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-        Array.Find(flip.GetInvocationList(), d => ReferenceEquals(d.Target, ring)).DynamicInvoke();
+        Array.Find(Show.Listeners("OnlFlippRainbows90").GetInvocationList(), d => ReferenceEquals(d.Target, ring)).DynamicInvoke();
         Quaternion target = go.GetComponent<Rotator>().targetRotation, expected = Quaternion.Euler(90f, spin.y, spin.z);
         Near(expected.x, target.x);
         Near(expected.y, target.y);

@@ -74,10 +74,9 @@ public class Show
     {
         foreach (var e in typeof(NoderMain).GetEvents())
         {
-            var field = typeof(NoderMain).GetField(e.Name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             e.AddEventHandler(null, new NoderMain.QEvent(() =>
             {
-                bool heard = ((Delegate)field.GetValue(null)).GetInvocationList().Length > 1;
+                bool heard = Listeners(e.Name).GetInvocationList().Length > 1;
                 events.Add(heard ? e.Name : e.Name + " with no listener");
                 if (e.Name == "OnEndBlink")
                     endBlinkFrame = timerTexts.Count + 1;
@@ -86,6 +85,10 @@ public class Show
             }));
         }
     }
+
+    // The listeners of one of NoderMain's events, read from the field behind it.
+    internal static Delegate Listeners(string eventName) =>
+        (Delegate)typeof(NoderMain).GetField(eventName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 
     void Run()
     {
@@ -166,8 +169,7 @@ public class Show
         Engine.RunFrame(Frame);
         foreach (var e in typeof(NoderMain).GetEvents())
         {
-            var field = typeof(NoderMain).GetField(e.Name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            foreach (Delegate listener in ((Delegate)field.GetValue(null)).GetInvocationList())
+            foreach (Delegate listener in Listeners(e.Name).GetInvocationList())
             {
                 if (listener.Target is UnityEngine.Object script && script == null)
                     deadListeners.Add(e.Name + " " + script.GetType().Name);
