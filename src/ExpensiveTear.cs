@@ -145,13 +145,9 @@ public class ExpensiveTear : MonoBehaviour
 		_transform = ((Component)this).transform;
 		ps = ((Component)this).gameObject.GetComponentsInChildren<ParticleSystem>();
 		originalLocalScale = _transform.localScale;
-		ExpensiveTear expensiveTear = this;
-		Transform transform = _transform;
 		// Every tear starts shrunk to 0.09 on each axis; Step4 grows only the leader from this
 		// back to unit scale.
-		Vector3 val = (expensiveTear.startVector = new Vector3(0.09f, 0.09f, 0.09f));
-		transform.localScale = val;
-		_transform.localScale = startVector;
+		_transform.localScale = startVector = new Vector3(0.09f, 0.09f, 0.09f);
 		// OnDestroy removes these subscriptions and the leader's.
 		NoderMain.OnStep1 += OnStep1;
 		NoderMain.OnStep2 += OnStep2;
@@ -171,10 +167,9 @@ public class ExpensiveTear : MonoBehaviour
 		// One material copy shared by all child renderers, so colour writes tint this tear alone
 		// and not the shared asset.
 		modelMaterialInstance = Object.Instantiate<Material>(((Component)this).gameObject.GetComponentInChildren<Renderer>().material);
-		Renderer[] componentsInChildren = ((Component)this).gameObject.GetComponentsInChildren<Renderer>();
-		foreach (Renderer val in componentsInChildren)
+		foreach (Renderer r in ((Component)this).gameObject.GetComponentsInChildren<Renderer>())
 		{
-			val.material = modelMaterialInstance;
+			r.material = modelMaterialInstance;
 		}
 		currentColor = modelMaterialInstance.GetColor("_BaseColor");
 		startColor = currentColor;
@@ -275,8 +270,7 @@ public class ExpensiveTear : MonoBehaviour
 		{
 			// The rotator is first placed in the leader's space, then moved to this tear's parent;
 			// this tear becomes its child so spinning the rotator swings the tear.
-			GameObject val = new GameObject("RotatorObject");
-			rotatorObject = val.transform;
+			rotatorObject = new GameObject("RotatorObject").transform;
 			rotatorObject.parent = ((Component)leader).transform;
 			rotatorObject.localPosition = Vector3.one;
 			rotatorObject.localScale = Vector3.one;

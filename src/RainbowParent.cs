@@ -47,10 +47,9 @@ public class RainbowParent : MonoBehaviour
 
 	private void Update()
 	{
-		float num;
 		if (timer <= timerLegacy)
 		{
-			num = timer / timerLegacy;
+			float num = timer / timerLegacy;
 			num = num * num * num * (num * (6f * num - 15f) + 10f);
 			_transform.localRotation = Quaternion.Slerp(Quaternion.Euler(startV), Quaternion.Euler(endV), num);
 			timer += Time.deltaTime;
@@ -71,10 +70,7 @@ public class RainbowParent : MonoBehaviour
 	{
 		Rotator obj = ((Component)this).gameObject.AddComponent<Rotator>();
 		// Keeps the current y and z angles and turns x to 90.
-		float x = _transform.localRotation.eulerAngles.y;
-		Quaternion val = _transform.localRotation;
-		Quaternion targetRotation = Quaternion.Euler(90f, x, val.eulerAngles.z);
-		obj.targetRotation = targetRotation;
+		obj.targetRotation = Quaternion.Euler(90f, _transform.localRotation.eulerAngles.y, _transform.localRotation.eulerAngles.z);
 		obj.duration = 3f;
 		obj.resetToOldParentAfter = false;
 	}

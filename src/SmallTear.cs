@@ -79,16 +79,13 @@ public class SmallTear : MonoBehaviour
 		// Random stretch height in [0.09, 0.2] and grow time in [1, 3] s, so drops under the same
 		// parent get out of step.
 		startLerpScaling.y = Random.Range(0.09f, 0.2f);
-		Transform transform = _transform;
-		Vector3 val = (startVector = startScaling);
-		transform.localScale = val;
+		_transform.localScale = startVector = startScaling;
 		cylinderStart = cylinder.localScale;
 		timerLegacy = Random.Range(1f, 3f);
 		modelMaterialInstance = Object.Instantiate<Material>(((Component)this).gameObject.GetComponentInChildren<Renderer>().material);
-		Renderer[] componentsInChildren = ((Component)this).gameObject.GetComponentsInChildren<Renderer>();
-		foreach (Renderer val2 in componentsInChildren)
+		foreach (Renderer r in ((Component)this).gameObject.GetComponentsInChildren<Renderer>())
 		{
-			val2.material = modelMaterialInstance;
+			r.material = modelMaterialInstance;
 		}
 		currentColor = modelMaterialInstance.GetColor("_BaseColor");
 		startColor = currentColor;
@@ -112,11 +109,8 @@ public class SmallTear : MonoBehaviour
 				timerLegacy = 0.25f;
 				timerLegacy = Random.Range(0.25f, 0.4f);
 				originalLocalPosition = _transform.localPosition;
-				Vector3 localPosition = _transform.localPosition;
-				float x = localPosition.x;
-				Vector3 localPosition2 = _transform.localPosition;
 				// Fall target keeps x and z and sets y to -230 in local space.
-				endLolcalPosition = new Vector3(x, -230f, localPosition2.z);
+				endLolcalPosition = new Vector3(_transform.localPosition.x, -230f, _transform.localPosition.z);
 			}
 			else
 			{
@@ -146,9 +140,7 @@ public class SmallTear : MonoBehaviour
 				{
 					GameObject obj = Object.Instantiate(Resources.Load("SmallTear")) as GameObject;
 					obj.transform.parent = _transform.parent;
-					float x2 = _transform.localPosition.x;
-					Vector3 localPosition3 = _transform.localPosition;
-					obj.transform.localPosition = new Vector3(x2, 0f, localPosition3.z);
+					obj.transform.localPosition = new Vector3(_transform.localPosition.x, 0f, _transform.localPosition.z);
 				}
 			}
 		}
