@@ -142,8 +142,8 @@ public class ExpensiveTear : MonoBehaviour
 				new Color(0.360569f, 0f, 1f)
 			};
 		}
-		_transform = ((Component)this).transform;
-		ps = ((Component)this).gameObject.GetComponentsInChildren<ParticleSystem>();
+		_transform = transform;
+		ps = gameObject.GetComponentsInChildren<ParticleSystem>();
 		originalLocalScale = _transform.localScale;
 		// Every tear starts shrunk to 0.09 on each axis; Step4 grows only the leader from this
 		// back to unit scale.
@@ -166,8 +166,8 @@ public class ExpensiveTear : MonoBehaviour
 	{
 		// One material copy shared by all child renderers, so colour writes tint this tear alone
 		// and not the shared asset.
-		modelMaterialInstance = Object.Instantiate<Material>(((Component)this).gameObject.GetComponentInChildren<Renderer>().material);
-		foreach (Renderer r in ((Component)this).gameObject.GetComponentsInChildren<Renderer>())
+		modelMaterialInstance = Object.Instantiate<Material>(gameObject.GetComponentInChildren<Renderer>().material);
+		foreach (Renderer r in gameObject.GetComponentsInChildren<Renderer>())
 		{
 			r.material = modelMaterialInstance;
 		}
@@ -197,13 +197,13 @@ public class ExpensiveTear : MonoBehaviour
 		}
 		// Every tear overwrites this static, so it holds the parent of whichever tear started
 		// last.
-		expensiveParent = ((Component)this).transform.parent;
+		expensiveParent = transform.parent;
 	}
 
 	private void OnEndExpensiveShuffle()
 	{
 		stopShuffle = true;
-		ExpensiveBouncer component = ((Component)this).gameObject.GetComponent<ExpensiveBouncer>();
+		ExpensiveBouncer component = gameObject.GetComponent<ExpensiveBouncer>();
 		if (component != null)
 		{
 			component.EndAll();
@@ -212,12 +212,12 @@ public class ExpensiveTear : MonoBehaviour
 
 	private void AttachToCameraRoot()
 	{
-		_transform.parent = ((Component)Camera.main).transform.root;
+		_transform.parent = Camera.main.transform.root;
 	}
 
 	private void OnDropIsBobbing()
 	{
-		((Component)this).gameObject.AddComponent<TearPingPongLocalPosition>();
+		gameObject.AddComponent<TearPingPongLocalPosition>();
 		dripple.Play();
 	}
 
@@ -271,24 +271,24 @@ public class ExpensiveTear : MonoBehaviour
 			// The rotator is first placed in the leader's space, then moved to this tear's parent;
 			// this tear becomes its child so spinning the rotator swings the tear.
 			rotatorObject = new GameObject("RotatorObject").transform;
-			rotatorObject.parent = ((Component)leader).transform;
+			rotatorObject.parent = leader.transform;
 			rotatorObject.localPosition = Vector3.one;
 			rotatorObject.localScale = Vector3.one;
 			rotatorObject.localRotation = Quaternion.identity;
-			rotatorObject.parent = ((Component)this).transform.parent;
+			rotatorObject.parent = transform.parent;
 			// Spin rate in degrees per second grows with myRotationId, e.g. id 11 turns at 110 on
 			// each axis.
 			targetRotationLegacy = new Vector3(myRotationId * 10, myRotationId * 10, myRotationId * 10);
-			((Component)this).transform.parent = rotatorObject;
+			transform.parent = rotatorObject;
 			// Requires leader to be assigned already, or the rotator parenting line above fails.
 			myFinalColor = finalColors[finalColorIndex % finalColors.Length];
 			finalColorIndex++;
 		}
 		else
 		{
-			originalLocalScale = ((Component)this).transform.localScale;
-			((MonoBehaviour)this).StartCoroutine(WaitBeforeCapsule(3f));
-			((Component)expensiveParent).gameObject.AddComponent<ExpensiveParentLogic>();
+			originalLocalScale = transform.localScale;
+			StartCoroutine(WaitBeforeCapsule(3f));
+			expensiveParent.gameObject.AddComponent<ExpensiveParentLogic>();
 		}
 	}
 
@@ -298,7 +298,7 @@ public class ExpensiveTear : MonoBehaviour
 	/// </summary>
 	private IEnumerator WaitBeforeCapsule(float seconds)
 	{
-		expensiveBouncer = ((Component)this).gameObject.AddComponent<ExpensiveBouncer>();
+		expensiveBouncer = gameObject.AddComponent<ExpensiveBouncer>();
 		expensiveBouncer.bouncerEndScaleValue = 1.5f;
 		expensiveBouncer.bouncerTimerLegacy3 = 0.2f;
 		expensiveBouncer.initTimerLegacy3 = 0.1f;
@@ -307,30 +307,30 @@ public class ExpensiveTear : MonoBehaviour
 		// HalfTab is placed at this tear's origin and then moved up to the shared parent, so it
 		// keeps that world position while the tear bounces.
 		GameObject halfTab = Object.Instantiate(Resources.Load("HalfTab")) as GameObject;
-		halfTab.transform.parent = ((Component)this).transform;
+		halfTab.transform.parent = transform;
 		halfTab.transform.localPosition = Vector3.zero;
-		halfTab.transform.parent = ((Component)this).transform.parent;
+		halfTab.transform.parent = transform.parent;
 		yield return new WaitForSeconds(1.9f);
 		expensiveBouncer.EndAll();
 		yield return new WaitForSeconds(0.35f);
 		yield return new WaitForEndOfFrame();
 		// HalfTab is reattached to the tear after the first bouncer ends, so from here it follows
 		// the tear.
-		halfTab.transform.parent = ((Component)this).transform;
-		expensiveBouncer = ((Component)this).gameObject.AddComponent<ExpensiveBouncer>();
+		halfTab.transform.parent = transform;
+		expensiveBouncer = gameObject.AddComponent<ExpensiveBouncer>();
 		expensiveBouncer.bouncerEndScaleValue = 1.25f;
 		expensiveBouncer.bouncerTimerLegacy3 = 0.2f;
 		expensiveBouncer.initTimerLegacy3 = 0.001f;
-		((Component)((Component)this).transform.Find("Graphics").Find("Sphere")).gameObject.AddComponent<ColorRamper3000>().duration = 0.5f;
+		transform.Find("Graphics").Find("Sphere").gameObject.AddComponent<ColorRamper3000>().duration = 0.5f;
 		yield return new WaitForSeconds(3.35f);
 		GameObject tempParent = new GameObject("spinner");
 		// The camera's current parent is kept on the spinner before the camera is moved under it.
-		tempParent.AddComponent<RotateCameraAroundPill>().oldParent = ((Component)Camera.main).transform.parent;
-		tempParent.transform.parent = ((Component)this).transform;
+		tempParent.AddComponent<RotateCameraAroundPill>().oldParent = Camera.main.transform.parent;
+		tempParent.transform.parent = transform;
 		tempParent.transform.localPosition = Vector3.zero;
 		tempParent.transform.localRotation = Quaternion.identity;
-		tempParent.transform.parent = ((Component)Camera.main).transform.parent;
-		((Component)Camera.main).transform.parent = tempParent.transform;
+		tempParent.transform.parent = Camera.main.transform.parent;
+		Camera.main.transform.parent = tempParent.transform;
 	}
 
 	private void Step4()
@@ -352,7 +352,7 @@ public class ExpensiveTear : MonoBehaviour
 		if (!theLeader)
 		{
 			// Non-leaders remove themselves five seconds after reaching finalLocalPosition.
-			Object.Destroy(((Component)this).gameObject, 5f);
+			Object.Destroy(gameObject, 5f);
 		}
 	}
 
@@ -538,7 +538,7 @@ public class ExpensiveTear : MonoBehaviour
 				stopShuffleTimer += Time.deltaTime;
 				if (stopShuffleTimer > stopShuffleTimerLegacy)
 				{
-					((Component)this).transform.parent = rotatorObject.parent;
+					transform.parent = rotatorObject.parent;
 				}
 			}
 		}
@@ -576,8 +576,8 @@ public class ExpensiveTear : MonoBehaviour
 		RainbowParent rainbowParent = val2.AddComponent<RainbowParent>();
 		rainbowParent.addToOrigoOfRainbows = true;
 		// Each ring object removes itself after 30 seconds.
-		Object.Destroy(((Component)rainbowParent).gameObject, 30f);
-		((Component)rainbowParent).transform.position = _transform.parent.position;
+		Object.Destroy(rainbowParent.gameObject, 30f);
+		rainbowParent.transform.position = _transform.parent.position;
 		rainbowParent.startV = Vector3.zero;
 		rainbowParent.endV = new Vector3(0f, 0f, 180f);
 		int num5 = 18;
@@ -592,15 +592,15 @@ public class ExpensiveTear : MonoBehaviour
 			float num6 = i * 1f / num5 * Mathf.PI * 2f;
 			float num7 = Mathf.Sin(num6) * num;
 			float num8 = Mathf.Cos(num6) * num2;
-			val4 = new Vector3(num7, num8, 0f) + base.transform.localPosition;
+			val4 = new Vector3(num7, num8, 0f) + transform.localPosition;
 			// Stars start at the tear's local position and open out to radius rX, then move to
 			// radius rMX.
-			val3.transform.localPosition = base.transform.localPosition;
+			val3.transform.localPosition = transform.localPosition;
 			component.targetLocalPosition = val4;
 			component.timerLegacy = 1f;
 			num7 = Mathf.Sin(num6) * num3;
 			num8 = Mathf.Cos(num6) * num4;
-			val4 = new Vector3(num7, num8, 0f) + base.transform.localPosition;
+			val4 = new Vector3(num7, num8, 0f) + transform.localPosition;
 			component.nextTargetPosition = val4;
 		}
 	}

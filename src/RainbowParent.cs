@@ -35,10 +35,10 @@ public class RainbowParent : MonoBehaviour
 
 	private void Start()
 	{
-		_transform = ((Component)this).transform;
+		_transform = transform;
 		// Removed again in OnDestroy.
 		NoderMain.OnlFlippRainbows90 += Rotate90X;
-		cameraTransform = ((Component)Camera.main).transform;
+		cameraTransform = Camera.main.transform;
 		if (addToOrigoOfRainbows)
 		{
 			_transform.parent = origoOfRainbows;
@@ -68,7 +68,7 @@ public class RainbowParent : MonoBehaviour
 
 	private void Rotate90X()
 	{
-		Rotator obj = ((Component)this).gameObject.AddComponent<Rotator>();
+		Rotator obj = gameObject.AddComponent<Rotator>();
 		// Keeps the current y and z angles and turns x to 90.
 		obj.targetRotation = Quaternion.Euler(90f, _transform.localRotation.eulerAngles.y, _transform.localRotation.eulerAngles.z);
 		obj.duration = 3f;

@@ -34,7 +34,7 @@ public class RainbowStar : MonoBehaviour
 
 	private void Awake()
 	{
-		_transform = ((Component)this).transform;
+		_transform = transform;
 		startVector = _transform.localPosition;
 	}
 

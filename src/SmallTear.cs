@@ -67,14 +67,14 @@ public class SmallTear : MonoBehaviour
 		// doesn't carry it.
 		if (tearState > 1)
 		{
-			((Component)this).transform.parent = null;
+			transform.parent = null;
 		}
 	}
 
 	private void Start()
 	{
 		NoderMain.OnMoveNodesToOutsideScreen += OnMoveOutsideScreen;
-		_transform = ((Component)this).transform;
+		_transform = transform;
 		originalLocalScale = _transform.localScale;
 		// Random stretch height in [0.09, 0.2] and grow time in [1, 3] s, so drops under the same
 		// parent get out of step.
@@ -82,8 +82,8 @@ public class SmallTear : MonoBehaviour
 		_transform.localScale = startVector = startScaling;
 		cylinderStart = cylinder.localScale;
 		timerLegacy = Random.Range(1f, 3f);
-		modelMaterialInstance = Object.Instantiate<Material>(((Component)this).gameObject.GetComponentInChildren<Renderer>().material);
-		foreach (Renderer r in ((Component)this).gameObject.GetComponentsInChildren<Renderer>())
+		modelMaterialInstance = Object.Instantiate<Material>(gameObject.GetComponentInChildren<Renderer>().material);
+		foreach (Renderer r in gameObject.GetComponentsInChildren<Renderer>())
 		{
 			r.material = modelMaterialInstance;
 		}
@@ -130,7 +130,7 @@ public class SmallTear : MonoBehaviour
 			}
 			else
 			{
-				Object.Destroy(((Component)cylinder).gameObject);
+				Object.Destroy(cylinder.gameObject);
 				tearState++;
 				timerLegacy = 1f;
 				timer = 0f;
@@ -185,7 +185,7 @@ public class SmallTear : MonoBehaviour
 		// finish.
 		if (fallTimer >= fallTimerLegacy * 0.3f)
 		{
-			Object.Destroy(((Component)this).gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 

@@ -13,7 +13,7 @@ public class SmallTearsParent : MonoBehaviour
 
 	private void OnMoveOutsideScreen()
 	{
-		((Component)this).gameObject.AddComponent<MoveNodeOutOfScreen>();
+		gameObject.AddComponent<MoveNodeOutOfScreen>();
 	}
 
 	private void Update()
