@@ -203,10 +203,10 @@ public class ExpensiveTear : MonoBehaviour
 	private void OnEndExpensiveShuffle()
 	{
 		stopShuffle = true;
-		ExpensiveBouncer component = gameObject.GetComponent<ExpensiveBouncer>();
-		if (component != null)
+		ExpensiveBouncer bouncer = gameObject.GetComponent<ExpensiveBouncer>();
+		if (bouncer != null)
 		{
-			component.EndAll();
+			bouncer.EndAll();
 		}
 	}
 
@@ -225,10 +225,10 @@ public class ExpensiveTear : MonoBehaviour
 	{
 		if (timer <= timerLegacy)
 		{
-			float num = timer / timerLegacy;
+			float t = timer / timerLegacy;
 			// Smootherstep 6t^5-15t^4+10t^3: starts and ends with zero speed; t=0.5 gives 0.5.
-			num = num * num * num * (num * (6f * num - 15f) + 10f);
-			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, num);
+			t = t * t * t * (t * (6f * t - 15f) + 10f);
+			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, t);
 			timer += Time.deltaTime;
 		}
 		else
@@ -241,9 +241,9 @@ public class ExpensiveTear : MonoBehaviour
 	{
 		if (timer <= timerLegacy)
 		{
-			float num = timer / timerLegacy;
-			num = num * num * num * (num * (6f * num - 15f) + 10f);
-			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, num);
+			float t = timer / timerLegacy;
+			t = t * t * t * (t * (6f * t - 15f) + 10f);
+			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, t);
 			timer += Time.deltaTime;
 		}
 		else
@@ -256,9 +256,9 @@ public class ExpensiveTear : MonoBehaviour
 	{
 		if (timer <= timerLegacy)
 		{
-			float num = timer / timerLegacy;
-			num = num * num * num * (num * (6f * num - 15f) + 10f);
-			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, num);
+			float t = timer / timerLegacy;
+			t = t * t * t * (t * (6f * t - 15f) + 10f);
+			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, t);
 			timer += Time.deltaTime;
 			return;
 		}
@@ -337,12 +337,12 @@ public class ExpensiveTear : MonoBehaviour
 	{
 		if (timer <= timerLegacy)
 		{
-			float num = timer / timerLegacy;
-			num = num * num * num * (num * (6f * num - 15f) + 10f);
-			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, num);
+			float t = timer / timerLegacy;
+			t = t * t * t * (t * (6f * t - 15f) + 10f);
+			_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, t);
 			if (theLeader)
 			{
-				_transform.localScale = Vector3.Lerp(startVector, Vector3.one, num);
+				_transform.localScale = Vector3.Lerp(startVector, Vector3.one, t);
 			}
 			timer += Time.deltaTime;
 			return;
@@ -476,8 +476,8 @@ public class ExpensiveTear : MonoBehaviour
 			// that the colour stays blue.
 			if (currentTime < exFlashDuration)
 			{
-				float num = currentTime / exFlashDuration;
-				currentColor = Color.Lerp(startColor, endColor, num);
+				float t = currentTime / exFlashDuration;
+				currentColor = Color.Lerp(startColor, endColor, t);
 				modelMaterialInstance.SetColor("_BaseColor", currentColor);
 				modelMaterialInstance.SetColor("_EmissiveColor", currentColor);
 			}
@@ -492,8 +492,8 @@ public class ExpensiveTear : MonoBehaviour
 			shuffleColorTimer += Time.deltaTime;
 			if (shuffleColorTimer < shuffleColorTimerLegacy)
 			{
-				float num2 = shuffleColorTimer / shuffleColorTimerLegacy;
-				currentClr = Color.Lerp(startColor, myFinalColor, num2);
+				float t = shuffleColorTimer / shuffleColorTimerLegacy;
+				currentClr = Color.Lerp(startColor, myFinalColor, t);
 				modelMaterialInstance.SetColor("_BaseColor", currentClr);
 				modelMaterialInstance.SetColor("_EmissiveColor", currentClr);
 			}
@@ -533,8 +533,8 @@ public class ExpensiveTear : MonoBehaviour
 			{
 				// Over stopShuffleTimerLegacy (2 s) the rotator eases back to zero rotation from
 				// its last angle, and then the tear is handed back to the rotator's parent.
-				float num3 = stopShuffleTimer / stopShuffleTimerLegacy;
-				rotatorObject.localRotation = Quaternion.Slerp(lastRotaitonObjectValue, Quaternion.Euler(Vector3.zero), num3);
+				float t = stopShuffleTimer / stopShuffleTimerLegacy;
+				rotatorObject.localRotation = Quaternion.Slerp(lastRotaitonObjectValue, Quaternion.Euler(Vector3.zero), t);
 				stopShuffleTimer += Time.deltaTime;
 				if (stopShuffleTimer > stopShuffleTimerLegacy)
 				{
@@ -554,10 +554,10 @@ public class ExpensiveTear : MonoBehaviour
 		{
 			// On the first rainbow the parent is moved onto the tear's world position, keeping the
 			// tear in place, so the rings centre on it.
-			Transform val = _transform.parent;
+			Transform parent = _transform.parent;
 			_transform.parent = null;
-			val.position = _transform.position;
-			_transform.parent = val;
+			parent.position = _transform.position;
+			_transform.parent = parent;
 			ShootRainbows(15f, nextRX);
 			hasDoneInitialRainbow = true;
 		}
@@ -567,41 +567,41 @@ public class ExpensiveTear : MonoBehaviour
 
 	private void ShootRainbows(float rX, float rMX)
 	{
-		float num = rX;
-		float num2 = rX;
-		float num3 = rMX;
-		float num4 = rMX;
-		GameObject val = Resources.Load("RainbowStar") as GameObject;
-		GameObject val2 = new GameObject("RainbowParent");
-		RainbowParent rainbowParent = val2.AddComponent<RainbowParent>();
+		float radiusX = rX;
+		float radiusY = rX;
+		float multiplier = rMX;
+		float multiplierY = rMX;
+		GameObject rainbowStarPrefab = Resources.Load("RainbowStar") as GameObject;
+		GameObject parentGO = new GameObject("RainbowParent");
+		RainbowParent rainbowParent = parentGO.AddComponent<RainbowParent>();
 		rainbowParent.addToOrigoOfRainbows = true;
 		// Each ring object removes itself after 30 seconds.
 		Object.Destroy(rainbowParent.gameObject, 30f);
 		rainbowParent.transform.position = _transform.parent.position;
 		rainbowParent.startV = Vector3.zero;
 		rainbowParent.endV = new Vector3(0f, 0f, 180f);
-		int num5 = 18;
-		for (int i = 0; i < num5; i++)
+		int tot = 18;
+		for (int i = 0; i < tot; i++)
 		{
-			GameObject val3 = Object.Instantiate<GameObject>(val);
-			val3.transform.parent = val2.transform;
-			RainbowStar component = val3.GetComponent<RainbowStar>();
-			Vector3 val4 = Vector3.zero;
+			GameObject g = Object.Instantiate<GameObject>(rainbowStarPrefab);
+			g.transform.parent = parentGO.transform;
+			RainbowStar rainbowStar = g.GetComponent<RainbowStar>();
+			Vector3 targetPosition = Vector3.zero;
 			// Eighteen stars spaced 20 degrees apart; Sin goes on x and Cos on y, so star 0 sits
 			// at the top.
-			float num6 = i * 1f / num5 * Mathf.PI * 2f;
-			float num7 = Mathf.Sin(num6) * num;
-			float num8 = Mathf.Cos(num6) * num2;
-			val4 = new Vector3(num7, num8, 0f) + transform.localPosition;
+			float perc = i * 1f / tot * Mathf.PI * 2f;
+			float sinOp = Mathf.Sin(perc) * radiusX;
+			float cosOp = Mathf.Cos(perc) * radiusY;
+			targetPosition = new Vector3(sinOp, cosOp, 0f) + transform.localPosition;
 			// Stars start at the tear's local position and open out to radius rX, then move to
 			// radius rMX.
-			val3.transform.localPosition = transform.localPosition;
-			component.targetLocalPosition = val4;
-			component.timerLegacy = 1f;
-			num7 = Mathf.Sin(num6) * num3;
-			num8 = Mathf.Cos(num6) * num4;
-			val4 = new Vector3(num7, num8, 0f) + transform.localPosition;
-			component.nextTargetPosition = val4;
+			g.transform.localPosition = transform.localPosition;
+			rainbowStar.targetLocalPosition = targetPosition;
+			rainbowStar.timerLegacy = 1f;
+			sinOp = Mathf.Sin(perc) * multiplier;
+			cosOp = Mathf.Cos(perc) * multiplierY;
+			targetPosition = new Vector3(sinOp, cosOp, 0f) + transform.localPosition;
+			rainbowStar.nextTargetPosition = targetPosition;
 		}
 	}
 

@@ -49,18 +49,18 @@ public class RainbowParent : MonoBehaviour
 	{
 		if (timer <= timerLegacy)
 		{
-			float num = timer / timerLegacy;
-			num = num * num * num * (num * (6f * num - 15f) + 10f);
-			_transform.localRotation = Quaternion.Slerp(Quaternion.Euler(startV), Quaternion.Euler(endV), num);
+			float t = timer / timerLegacy;
+			t = t * t * t * (t * (6f * t - 15f) + 10f);
+			_transform.localRotation = Quaternion.Slerp(Quaternion.Euler(startV), Quaternion.Euler(endV), t);
 			timer += Time.deltaTime;
 		}
 		else
 		{
 			// Swapping start and end makes the next pass swing back, giving an endless
 			// back-and-forth.
-			Vector3 val = startV;
+			Vector3 temp = startV;
 			startV = endV;
-			endV = val;
+			endV = temp;
 			timer = 0f;
 			timerLegacy = 3f;
 		}
@@ -68,11 +68,11 @@ public class RainbowParent : MonoBehaviour
 
 	private void Rotate90X()
 	{
-		Rotator obj = gameObject.AddComponent<Rotator>();
+		Rotator rotator = gameObject.AddComponent<Rotator>();
 		// Keeps the current y and z angles and turns x to 90.
-		obj.targetRotation = Quaternion.Euler(90f, _transform.localRotation.eulerAngles.y, _transform.localRotation.eulerAngles.z);
-		obj.duration = 3f;
-		obj.resetToOldParentAfter = false;
+		rotator.targetRotation = Quaternion.Euler(90f, _transform.localRotation.eulerAngles.y, _transform.localRotation.eulerAngles.z);
+		rotator.duration = 3f;
+		rotator.resetToOldParentAfter = false;
 	}
 
 	private void OnDestroy()

@@ -50,9 +50,9 @@ public class RainbowStar : MonoBehaviour
 		{
 			if (timer <= timerLegacy)
 			{
-				float num = timer / timerLegacy;
-				num = num * num * num * (num * (6f * num - 15f) + 10f);
-				_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, num);
+				float t = timer / timerLegacy;
+				t = t * t * t * (t * (6f * t - 15f) + 10f);
+				_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, t);
 				timer += Time.deltaTime;
 			}
 			else
@@ -76,18 +76,18 @@ public class RainbowStar : MonoBehaviour
 		{
 			if (timer <= timerLegacy)
 			{
-				float num2 = timer / timerLegacy;
-				num2 = num2 * num2 * num2 * (num2 * (6f * num2 - 15f) + 10f);
-				_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, num2);
+				float t = timer / timerLegacy;
+				t = t * t * t * (t * (6f * t - 15f) + 10f);
+				_transform.localPosition = Vector3.Lerp(startLocalPosition, targetLocalPosition, t);
 				timer += Time.deltaTime;
 			}
 			else
 			{
 				// Start and target swap, so state 0 plays the way back and then state 1 plays it
 				// out again.
-				Vector3 val = startLocalPosition;
+				Vector3 temp = startLocalPosition;
 				startLocalPosition = targetLocalPosition;
-				targetLocalPosition = val;
+				targetLocalPosition = temp;
 				state = 0;
 				timerLegacy = duration2;
 				timer = 0f;

@@ -97,9 +97,9 @@ public class SmallTear : MonoBehaviour
 		{
 			if (timer <= timerLegacy)
 			{
-				float num = timer / timerLegacy;
-				num = num * num * num * (num * (6f * num - 15f) + 10f);
-				_transform.localScale = Vector3.Lerp(startVector, startLerpScaling, num);
+				float t = timer / timerLegacy;
+				t = t * t * t * (t * (6f * t - 15f) + 10f);
+				_transform.localScale = Vector3.Lerp(startVector, startLerpScaling, t);
 				timer += Time.deltaTime;
 			}
 			else if (!moveOutSideScreen)
@@ -123,9 +123,9 @@ public class SmallTear : MonoBehaviour
 		{
 			if (timer <= timerLegacy)
 			{
-				float num2 = timer / timerLegacy;
-				num2 = num2 * num2 * num2 * (num2 * (6f * num2 - 15f) + 10f);
-				cylinder.localScale = Vector3.Lerp(cylinderStart, new Vector3(1f, 0f, 1f), num2);
+				float t = timer / timerLegacy;
+				t = t * t * t * (t * (6f * t - 15f) + 10f);
+				cylinder.localScale = Vector3.Lerp(cylinderStart, new Vector3(1f, 0f, 1f), t);
 				timer += Time.deltaTime;
 			}
 			else
@@ -138,9 +138,9 @@ public class SmallTear : MonoBehaviour
 				// as long as there is a parent.
 				if (_transform.parent != null)
 				{
-					GameObject obj = Object.Instantiate(Resources.Load("SmallTear")) as GameObject;
-					obj.transform.parent = _transform.parent;
-					obj.transform.localPosition = new Vector3(_transform.localPosition.x, 0f, _transform.localPosition.z);
+					GameObject tear = Object.Instantiate(Resources.Load("SmallTear")) as GameObject;
+					tear.transform.parent = _transform.parent;
+					tear.transform.localPosition = new Vector3(_transform.localPosition.x, 0f, _transform.localPosition.z);
 				}
 			}
 		}
@@ -148,9 +148,9 @@ public class SmallTear : MonoBehaviour
 		{
 			if (timer <= timerLegacy)
 			{
-				float num3 = timer / timerLegacy;
-				num3 = num3 * num3 * num3 * (num3 * (6f * num3 - 15f) + 10f);
-				_transform.localScale = Vector3.Lerp(startLerpScaling, sphereForm, num3);
+				float t = timer / timerLegacy;
+				t = t * t * t * (t * (6f * t - 15f) + 10f);
+				_transform.localScale = Vector3.Lerp(startLerpScaling, sphereForm, t);
 				timer += Time.deltaTime;
 			}
 			else
@@ -163,8 +163,8 @@ public class SmallTear : MonoBehaviour
 		}
 		else if (timer <= timerLegacy)
 		{
-			float num4 = timer / timerLegacy;
-			num4 = num4 * num4 * num4 * (num4 * (6f * num4 - 15f) + 10f);
+			float t = timer / timerLegacy;
+			t = t * t * t * (t * (6f * t - 15f) + 10f);
 			timer += Time.deltaTime;
 		}
 		else
@@ -176,9 +176,9 @@ public class SmallTear : MonoBehaviour
 		// from the current position, so it eases toward the target faster than plain smootherstep.
 		if (tearState > 0)
 		{
-			float num5 = fallTimer / fallTimerLegacy;
-			num5 = num5 * num5 * num5 * (num5 * (6f * num5 - 15f) + 10f);
-			_transform.localPosition = Vector3.Lerp(new Vector3(_transform.localPosition.x, _transform.localPosition.y, originalLocalPosition.z), new Vector3(_transform.localPosition.x, endLolcalPosition.y, _transform.localPosition.z), num5);
+			float t = fallTimer / fallTimerLegacy;
+			t = t * t * t * (t * (6f * t - 15f) + 10f);
+			_transform.localPosition = Vector3.Lerp(new Vector3(_transform.localPosition.x, _transform.localPosition.y, originalLocalPosition.z), new Vector3(_transform.localPosition.x, endLolcalPosition.y, _transform.localPosition.z), t);
 			fallTimer += Time.deltaTime;
 		}
 		// The drop is destroyed at 30% of fallTimerLegacy (3 s), well before the fall would
