@@ -166,7 +166,7 @@ public class ExpensiveTear : MonoBehaviour
 	{
 		// One material copy shared by all child renderers, so colour writes tint this tear alone
 		// and not the shared asset.
-		modelMaterialInstance = Object.Instantiate<Material>(gameObject.GetComponentInChildren<Renderer>().material);
+		modelMaterialInstance = Object.Instantiate(gameObject.GetComponentInChildren<Renderer>().material);
 		foreach (Renderer r in gameObject.GetComponentsInChildren<Renderer>())
 		{
 			r.material = modelMaterialInstance;
@@ -583,7 +583,7 @@ public class ExpensiveTear : MonoBehaviour
 		int tot = 18;
 		for (int i = 0; i < tot; i++)
 		{
-			GameObject g = Object.Instantiate<GameObject>(rainbowStarPrefab);
+			GameObject g = Object.Instantiate(rainbowStarPrefab);
 			g.transform.parent = parentGO.transform;
 			RainbowStar rainbowStar = g.GetComponent<RainbowStar>();
 			Vector3 targetPosition = Vector3.zero;

@@ -82,7 +82,7 @@ public class SmallTear : MonoBehaviour
 		_transform.localScale = startVector = startScaling;
 		cylinderStart = cylinder.localScale;
 		timerLegacy = Random.Range(1f, 3f);
-		modelMaterialInstance = Object.Instantiate<Material>(gameObject.GetComponentInChildren<Renderer>().material);
+		modelMaterialInstance = Object.Instantiate(gameObject.GetComponentInChildren<Renderer>().material);
 		foreach (Renderer r in gameObject.GetComponentsInChildren<Renderer>())
 		{
 			r.material = modelMaterialInstance;
